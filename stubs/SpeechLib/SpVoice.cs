@@ -1,0 +1,44 @@
+// Stand-in for the Windows speech engine (SAPI) classes, which these machines do not have.
+// SpVoice "speaks" by writing each text it is given as one line to standard output; it offers
+// one voice.
+namespace SpeechLib
+{
+    using System;
+    using System.Collections;
+    using System.Collections.Generic;
+
+    public class SpVoice : ISpeechVoice
+    {
+        public SpObjectToken Voice { get; set; }
+
+        public int Speak(string Text, SpeechVoiceSpeakFlags Flags = SpeechVoiceSpeakFlags.SVSFDefault)
+        {
+            Console.WriteLine(Text);
+            return 0;
+        }
+
+        public ISpeechObjectTokens GetVoices(string RequiredAttributes = "", string OptionalAttributes = "")
+        {
+            return new SpObjectTokens();
+        }
+    }
+
+    public class SpObjectToken
+    {
+    }
+
+    class SpObjectTokens : ISpeechObjectTokens
+    {
+        readonly List<SpObjectToken> tokens = new List<SpObjectToken> { new SpObjectToken() };
+
+        public SpObjectToken Item(int Index)
+        {
+            return tokens[Index];
+        }
+
+        public IEnumerator GetEnumerator()
+        {
+            return tokens.GetEnumerator();
+        }
+    }
+}
