@@ -5,7 +5,6 @@ namespace SpeechLib
 {
     using System;
     using System.Collections;
-    using System.Collections.Generic;
 
     public class SpVoice : ISpeechVoice
     {
@@ -29,7 +28,7 @@ namespace SpeechLib
 
     class SpObjectTokens : ISpeechObjectTokens
     {
-        readonly List<SpObjectToken> tokens = new List<SpObjectToken> { new SpObjectToken() };
+        readonly SpObjectToken[] tokens = { new SpObjectToken() };
 
         public SpObjectToken Item(int Index)
         {
