@@ -1,6 +1,6 @@
 // Stand-in for the Windows speech engine (SAPI) classes, which these machines do not have.
 // SpVoice "speaks" by writing each text it is given as one line to standard output; it offers
-// one voice.
+// one voice. The _VtblGap members only hold native COM slots and do nothing here.
 namespace SpeechLib
 {
     using System;
@@ -20,6 +20,10 @@ namespace SpeechLib
         {
             return new SpObjectTokens();
         }
+
+        void ISpeechVoice._VtblGap1_1() { }
+        void ISpeechVoice._VtblGap2_18() { }
+        void ISpeechVoice._VtblGap3_4() { }
     }
 
     public class SpObjectToken
@@ -39,5 +43,7 @@ namespace SpeechLib
         {
             return tokens.GetEnumerator();
         }
+
+        void ISpeechObjectTokens._VtblGap1_1() { }
     }
 }

@@ -7,12 +7,14 @@ namespace SpeechLib
     using System.Collections;
 
 	/// <summary>
-	/// This is an embedded COM interop type. The GUID and DispIds must match the installed SAPI
-	/// type library, or calls fail at runtime.
+	/// This is an embedded COM interop type. The GUID, DispIds and vtable slots must match the
+	/// installed SAPI type library, or calls fail at runtime. Each _VtblGapN_M method holds the M
+	/// native slots of members not declared here.
 	/// </summary>
 	[ComImport, TypeIdentifier, DefaultMember("Item"), Guid("9285B776-2E7B-4BC0-B53E-580EB6FA967F")]
 	public interface ISpeechObjectTokens : IEnumerable
 	{
+		void _VtblGap1_1();
 		[DispId(0), MethodImpl(MethodImplOptions.InternalCall)]
 		[return: MarshalAs(UnmanagedType.Interface)]
 		SpObjectToken Item([In] int Index);
@@ -21,6 +23,7 @@ namespace SpeechLib
 	[ComImport, TypeIdentifier, Guid("269316D8-57BD-11D2-9EEE-00C04F797396")]
 	public interface ISpeechVoice
 	{
+		void _VtblGap1_1();
 		[DispId(2)]
 		SpObjectToken Voice
 		{
@@ -31,12 +34,14 @@ namespace SpeechLib
 			[param: In, MarshalAs(UnmanagedType.Interface)]
 			set;
 		}
+		void _VtblGap2_18();
 		/// <summary>
 		/// Speak returns a stream number. The default flags speak synchronously, which blocks until
 		/// the audio finishes.
 		/// </summary>
 		[DispId(0xc), MethodImpl(MethodImplOptions.InternalCall)]
         int Speak([In, MarshalAs(UnmanagedType.BStr)] string Text, [In] SpeechVoiceSpeakFlags Flags = SpeechVoiceSpeakFlags.SVSFDefault);
+		void _VtblGap3_4();
 		/// <summary>
 		/// Empty attribute strings apply no filter, so every installed voice is returned.
 		/// </summary>
