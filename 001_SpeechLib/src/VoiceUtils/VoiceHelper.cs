@@ -160,13 +160,13 @@ namespace VoiceUtils
         //播放传人要播放的语音
         void PlayVoice()
         {
-            // 如果队列为空则返回
-            if (PendingVoices.Count == 0) return;
             //定义一个传入要播放的语音串
             string str = "";
             //加锁
             lock (_voiceLock)
             {
+                // 如果队列为空则返回
+                if (PendingVoices.Count == 0) return;
                 //传入要播放的语音串
                 str = PendingVoices[0];
                 //取出传入的第一个并移除，个人理解就是先进先出
