@@ -572,10 +572,10 @@ namespace VoiceUtils
                 if (str.Length > 0)
                     str = str + "元";
                 //处理点后面的数据,角子和分
-                int j = j = 0;
+                int j = 0;
                 // A missing decimal digit counts as 0. For example, "3.5" gives "3元五角" and "3."
                 // gives "3元".
-                int j1= j1= 0;
+                int j1 = 0;
                 //如果小数点个数大于1位和两位才进行赋值
                 if (res.Length > dindex + 1)
                     j = res[dindex + 1] - '0';
